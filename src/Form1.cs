@@ -125,6 +125,7 @@ namespace PsFilters
 			// 
 			this.menuSave.Index = 1;
 			this.menuSave.Text = "存储(&S)  Ctrl+S";
+			this.menuSave.Click += new System.EventHandler(this.menuSaveAs_Click);
 			// 
 			// menuSaveAs
 			// 
@@ -245,6 +246,7 @@ namespace PsFilters
 		{
 			DisplaceDlg dlg = new DisplaceDlg();
 			dlg.Stretch = b_Stretch;
+			dlg.Repeat = b_Repeat;
 			dlg.Multiplier_H = m_X;
 			dlg.Multiplier_V = m_Y;
 			
@@ -432,11 +434,10 @@ namespace PsFilters
 				{
 					for(i=0;i<w;++i)
 					{
-						// m_X / 100 is integer division, so the scale is a whole number: 150 gives
-						// 1, 250 gives 2 and anything under 100 gives 0. The red byte sits at
-						// offset +2 because 24bpp rows are stored as B, G, R; 128 means no shift.
-						m = m_X / 100 * ( p2 [i*3+j*iStride+2] - 128);
-						n = m_Y / 100 * ( p2 [i*3+j*iStride+1] - 128);
+						// m_X is a percent, so 50 halves the offset. The red byte sits at offset +2
+						// because 24bpp rows are stored as B, G, R; 128 means no shift.
+						m = m_X * ( p2 [i*3+j*iStride+2] - 128) / 100;
+						n = m_Y * ( p2 [i*3+j*iStride+1] - 128) / 100;
 						a = i + m;
 						b = j + n;
 					
@@ -463,10 +464,10 @@ namespace PsFilters
 				{
 					for(i=0;i<w;++i)
 					{
-						// The y offset uses the green byte at offset +1, with the same integer
+						// The y offset uses the green byte at offset +1, with the same percent
 						// scaling as x.
-						m = m_X / 100 * ( p2 [i*3+j*iStride+2] - 128);
-						n = m_Y / 100 * ( p2 [i*3+j*iStride+1] - 128);
+						m = m_X * ( p2 [i*3+j*iStride+2] - 128) / 100;
+						n = m_Y * ( p2 [i*3+j*iStride+1] - 128) / 100;
 				
 						a = i + m;
 						b = j + n;
@@ -476,11 +477,11 @@ namespace PsFilters
 						if(a >w-1)	
 							a = a % w;
 						else if (a < 0)
-							a = w -(-a % w);
+							a = (w -(-a % w)) % w;
 						if(b>h-1)	
 							b = b % h;
 						else if(b < 0)
-							b = h-(-b % h);
+							b = (h-(-b % h)) % h;
 			
 						p[i*3+j*iStride] = p1[a*3+b*iStride];
 						p[i*3+j*iStride+1] = p1[a*3+b*iStride+1];
@@ -508,8 +509,7 @@ namespace PsFilters
 			{
 				for(j=0;j<h;++j)
 				{
-					// Unlike the pointer version, this scales with 0.01 in floating point, so m_X
-					// = 50 still halves the offset instead of zeroing it.
+					// This scales with 0.01 in floating point, so m_X = 50 halves the offset.
 					m = (int)(m_X * 0.01 * (bm_t.GetPixel(i,j).R - 128)); 
 					n = (int)(m_Y * 0.01 * (bm_t.GetPixel(i,j).G - 128));
 				
@@ -626,7 +626,7 @@ namespace PsFilters
 						r = (int)(j*(305-i-128)/50.0+128.0);
 						g = (int)(j*127/50.0+128.0);
 					}
-					else if(i>49 && i<306 && j>306)
+					else if(i>49 && i<306 && j>305)
 					{
 						r = (int)((355-j)*(305-i-128)/50.0+128.0);
 						g = (int)((j-355)*127/50.0+128.0);
@@ -657,11 +657,29 @@ namespace PsFilters
 			return bm;
 		}
 
-		private void menuAdjustLevel_Click(object sender, System.EventArgs e)
+		private unsafe void menuAdjustLevel_Click(object sender, System.EventArgs e)
 		{
 			// 显示对话框
 			AdjustLevelDlg dlg = new AdjustLevelDlg();
-			dlg.ShowDialog();
+			if(dlg.ShowDialog() == DialogResult.OK && pictureBox1.Image != null)
+			{
+				int black = dlg.InputBlack;
+				int white = dlg.InputWhite;
+				// 黑场及以下为0，白场及以上为255，其间线性拉伸
+				byte[] map = new byte[256];
+				for(int v=0;v<256;++v)
+					map[v] = (byte)(v <= black ? 0 : (v >= white ? 255 : (v - black) * 255 / (white - black)));
+
+				Bitmap bm = (Bitmap)pictureBox1.Image;
+				BitmapData bmData = bm.LockBits(new Rectangle(0,0,bm.Width,bm.Height),ImageLockMode.ReadWrite,PixelFormat.Format24bppRgb);
+				byte * p = (byte*)(void*)bmData.Scan0;
+				for(int y=0;y<bm.Height;++y)
+					for(int x=0;x<bm.Width*3;++x)
+						p[y*bmData.Stride + x] = map[p[y*bmData.Stride + x]];
+				bm.UnlockBits(bmData);
+
+				pictureBox1.Invalidate();
+			}
 		}
 
 		private void mnCreateWaveBm_Click(object sender, System.EventArgs e)
