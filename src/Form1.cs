@@ -285,6 +285,7 @@ namespace PsFilters
 
 			//变形
 			pictureBox1.Image = DispaceUnsafe((Bitmap)pictureBox1.Image, bm);
+			bm.Dispose();
 			pictureBox1.Invalidate();
 		}
 
@@ -575,6 +576,7 @@ namespace PsFilters
 					}
 				}
 			}
+			g.Dispose();
 
 			return bm;
 		}
@@ -711,6 +713,8 @@ namespace PsFilters
 			g1.DrawImage(bm,0,0,new Rectangle(x,y,bm_t.Width,bm_t.Height),GraphicsUnit.Pixel);
 
 			g1.DrawString(text,font,brush,0F,0F);
+			g1.Dispose();
+			g.Dispose();
 
 			BitmapData bmData = bm.LockBits(new Rectangle(0,0,bm.Width,bm.Height),ImageLockMode.ReadWrite,PixelFormat.Format24bppRgb);
 			BitmapData bmData_t = bm_t.LockBits(new Rectangle(0,0,bm_t.Width,bm_t.Height),ImageLockMode.ReadWrite,PixelFormat.Format24bppRgb);

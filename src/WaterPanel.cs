@@ -49,6 +49,8 @@ namespace PsFilters
 				{
 					components.Dispose();
 				}
+				m_Timer.Dispose();
+				m_CtlGraphics.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -258,9 +260,11 @@ namespace PsFilters
 				RadiusDlg dlg = new RadiusDlg(this);
 				if(this.TopLevelControl != null)
 				{
-					dlg.Location = new Point(e.X + this.Left, e.Y + this.Top);
+					dlg.StartPosition = FormStartPosition.Manual;
+					dlg.Location = this.PointToScreen(new Point(e.X, e.Y));
 				}
 				dlg.ShowDialog();
+				dlg.Dispose();
 			}
 		}
 
