@@ -100,7 +100,6 @@ namespace PsFilters
 			this.MaximizeBox = false;
 			this.Name = "WaterEffectDlg";
 			this.Text = "水波特效置换图";
-			this.Closed += new System.EventHandler(this.WaterEffectDlg_Closed);
 			this.ResumeLayout(false);
 
 		}
@@ -120,11 +119,6 @@ namespace PsFilters
 			{
 				waterPanel1.Bitmap.Save(sfd.FileName, ImageFormat.Bmp);
 			}
-		}
-
-		private void WaterEffectDlg_Closed(object sender, System.EventArgs e)
-		{
-			waterPanel1.SetTimer(false);
 		}
 	}
 }
