@@ -284,7 +284,7 @@ namespace PsFilters
 				return;
 
 			//变形
-			pictureBox1.Image = DispaceUnsafe((Bitmap)pictureBox1.Image, bm);
+			pictureBox1.Image = DisplaceUnsafe((Bitmap)pictureBox1.Image, bm);
 			bm.Dispose();
 			pictureBox1.Invalidate();
 		}
@@ -403,7 +403,7 @@ namespace PsFilters
 		}
 
 		//使用指针调用非托管代码（unsafe）置换图像。
-		private unsafe Bitmap DispaceUnsafe(Bitmap bm1,Bitmap bm2)
+		private unsafe Bitmap DisplaceUnsafe(Bitmap bm1,Bitmap bm2)
 		{
 			Bitmap bm = new Bitmap(bm1.Width,bm1.Height);
 			// The map is resized or tiled to bm1's size first, so every (i, j) below can index it.
@@ -498,7 +498,7 @@ namespace PsFilters
 			return bm;
 		}
 		// 安全、低效地处理置换图像
-		private Bitmap Dispace(Bitmap bm1,Bitmap bm2)
+		private Bitmap Displace(Bitmap bm1,Bitmap bm2)
 		{
 			Bitmap bm = new Bitmap(bm1.Width,bm1.Height);
 			Bitmap bm_t = CreateCompatibleBitmap(bm1,bm2);
@@ -533,7 +533,7 @@ namespace PsFilters
 					else
 					{
 						// Wrapping here steps by w and w-1 rather than using a modulus, so results
-						// can differ by a pixel from DispaceUnsafe.
+						// can differ by a pixel from DisplaceUnsafe.
 						while( a < 0)
 							a = a + w;
 						while ( a > w-1)

@@ -118,7 +118,7 @@ public class FormTests
 		Set(form, "m_Y", scale);
 		Set(form, "b_Repeat", repeat);
 		Set(form, "b_Stretch", stretch);
-		return (Bitmap)Call(form, "DispaceUnsafe", Ramp(), map);
+		return (Bitmap)Call(form, "DisplaceUnsafe", Ramp(), map);
 	}
 
 	[Fact]
