@@ -15,8 +15,8 @@ namespace PsFilters
 
 		private bool b_Stretch = false;
 		private bool b_Repeat = true;
-		private int m_X = 100;
-		private int m_Y = 100;
+		private int m_MultiplierH = 100;
+		private int m_MultiplierV = 100;
 
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuFile;
@@ -47,8 +47,8 @@ namespace PsFilters
 			//
 			InitializeComponent();
 
-			m_X = 100;
-			m_Y = 100;
+			m_MultiplierH = 100;
+			m_MultiplierV = 100;
 
 			// 根据图片情况显示不同的菜单项
 			menuFilter.Popup += new EventHandler(menuFilter_Popup);
@@ -247,8 +247,8 @@ namespace PsFilters
 			DisplaceDlg dlg = new DisplaceDlg();
 			dlg.Stretch = b_Stretch;
 			dlg.Repeat = b_Repeat;
-			dlg.Multiplier_H = m_X;
-			dlg.Multiplier_V = m_Y;
+			dlg.Multiplier_H = m_MultiplierH;
+			dlg.Multiplier_V = m_MultiplierV;
 			
 			if(dlg.ShowDialog() == DialogResult.OK)
 			{
@@ -256,8 +256,8 @@ namespace PsFilters
                 // the previous settings stay.
                 b_Repeat = dlg.Repeat;
 				b_Stretch = dlg.Stretch;
-                m_X = dlg.Multiplier_H;
-                m_Y = dlg.Multiplier_V;
+                m_MultiplierH = dlg.Multiplier_H;
+                m_MultiplierV = dlg.Multiplier_V;
 			}
 			else
 				return;
@@ -435,10 +435,10 @@ namespace PsFilters
 				{
 					for(i=0;i<w;++i)
 					{
-						// m_X is a percent, so 50 halves the offset. The red byte sits at offset +2
-						// because 24bpp rows are stored as B, G, R; 128 means no shift.
-						m = m_X * ( p2 [i*3+j*iStride+2] - 128) / 100;
-						n = m_Y * ( p2 [i*3+j*iStride+1] - 128) / 100;
+						// m_MultiplierH is a percent, so 50 halves the offset. The red byte sits at
+						// offset +2 because 24bpp rows are stored as B, G, R; 128 means no shift.
+						m = m_MultiplierH * ( p2 [i*3+j*iStride+2] - 128) / 100;
+						n = m_MultiplierV * ( p2 [i*3+j*iStride+1] - 128) / 100;
 						a = i + m;
 						b = j + n;
 					
@@ -467,8 +467,8 @@ namespace PsFilters
 					{
 						// The y offset uses the green byte at offset +1, with the same percent
 						// scaling as x.
-						m = m_X * ( p2 [i*3+j*iStride+2] - 128) / 100;
-						n = m_Y * ( p2 [i*3+j*iStride+1] - 128) / 100;
+						m = m_MultiplierH * ( p2 [i*3+j*iStride+2] - 128) / 100;
+						n = m_MultiplierV * ( p2 [i*3+j*iStride+1] - 128) / 100;
 				
 						a = i + m;
 						b = j + n;
@@ -510,9 +510,9 @@ namespace PsFilters
 			{
 				for(j=0;j<h;++j)
 				{
-					// This scales with 0.01 in floating point, so m_X = 50 halves the offset.
-					m = (int)(m_X * 0.01 * (bm_t.GetPixel(i,j).R - 128)); 
-					n = (int)(m_Y * 0.01 * (bm_t.GetPixel(i,j).G - 128));
+					// This scales with 0.01 in floating point, so m_MultiplierH = 50 halves the offset.
+					m = (int)(m_MultiplierH * 0.01 * (bm_t.GetPixel(i,j).R - 128)); 
+					n = (int)(m_MultiplierV * 0.01 * (bm_t.GetPixel(i,j).G - 128));
 				
 					a = i + m;
 					b = j + n;

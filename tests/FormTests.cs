@@ -114,8 +114,8 @@ public class FormTests
 	static Bitmap Displace(int scale, bool repeat, bool stretch, Bitmap map)
 	{
 		Form1 form = new Form1();
-		Set(form, "m_X", scale);
-		Set(form, "m_Y", scale);
+		Set(form, "m_MultiplierH", scale);
+		Set(form, "m_MultiplierV", scale);
 		Set(form, "b_Repeat", repeat);
 		Set(form, "b_Stretch", stretch);
 		return (Bitmap)Call(form, "DisplaceUnsafe", Ramp(), map);
